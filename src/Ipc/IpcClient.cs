@@ -89,7 +89,7 @@ namespace NRTCService.Ipc
             {
                 // Holds the remaining byte count so the next read never runs past the packet into
                 // the next frame.
-                currentNeedReciveSize -= bytesForRead;
+                currentNeedReciveSize = totalNeedReciveSize - currentRecvSize;
                 try
                 {
                     tcpClient.GetStream().BeginRead(packet, currentRecvSize, currentNeedReciveSize,

@@ -71,4 +71,10 @@ namespace NRTCService.Nrtc
             VideoHeight = 480;
         }
     }
+
+    public class NIMVChatCustomVideoJsonEx : NimJsonObject<NIMVChatCustomVideoJsonEx>
+    {
+        [JsonProperty("subtype")]
+        public int VideoSubType { get; set; }
+    }
 }
