@@ -80,7 +80,6 @@ namespace NRTCService.Ipc
                 // A length of 10 gives a 14-byte packet; the header is copied in so later reads
                 // can use currentRecvSize as the offset.
                 totalNeedReciveSize = BitConverter.ToInt32(header, 0) + PacketHeaderSize;
-                currentNeedReciveSize = totalNeedReciveSize;
                 packet = new byte[totalNeedReciveSize];
                 Buffer.BlockCopy(header, 0, packet, 0, PacketHeaderSize);
             }
