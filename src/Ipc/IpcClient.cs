@@ -33,11 +33,17 @@ namespace NRTCService.Ipc
 
         private void HandleDatagramReceived(IAsyncResult ar)
         {
-            NetworkStream stream = tcpClient.GetStream();
+            NetworkStream stream;
             int bytesForRead= 0;
             try
             {
+                stream = tcpClient.GetStream();
                 bytesForRead = stream.EndRead(ar);
+            }
+            catch (InvalidOperationException e)
+            {
+                // Stop closed the client while this read was pending.
+                return;
             }
             catch (IOException e)
             {
@@ -70,6 +76,7 @@ namespace NRTCService.Ipc
                 }
                 catch (Exception e)
                 {
+                    OnDisconnect(-1);
                     return;
                 }
                
@@ -96,7 +103,7 @@ namespace NRTCService.Ipc
                 }
                 catch (Exception e)
                 {
-                    // ignored
+                    OnDisconnect(-1);
                 }
                
                 return;
@@ -129,7 +136,7 @@ namespace NRTCService.Ipc
             }
             catch (Exception e)
             {
-                // ignored
+                OnDisconnect(-1);
             }
             
         }

@@ -21,24 +21,34 @@ namespace NRTCService.Ipc
             if (ret)
             {
                 // Holds the read lock during the handler call, so a handler adding or removing
-                // handlers would block. An exception from the handler leaves the lock held.
+                // handlers would block.
                 handlersLock.AcquireReaderLock(-1);
-                if (handlers.TryGetValue(moduleField.ToString(), out var handler))
+                try
                 {
-                    handler.OnIpcMsg(jsonValue);
+                    if (handlers.TryGetValue(moduleField.ToString(), out var handler))
+                    {
+                        handler.OnIpcMsg(jsonValue);
+                    }
                 }
-
-                handlersLock.ReleaseReaderLock();
+                finally
+                {
+                    handlersLock.ReleaseReaderLock();
+                }
             }
         }
 
         public void AddHandler(string key, IpcMsgHandler handler)
         {
             handlersLock.AcquireWriterLock(-1);
-            // Dictionary.Add throws on a duplicate key, and the writer lock is then never
-            // released.
-            handlers.Add(key, handler);
-            handlersLock.ReleaseWriterLock();
+            // Dictionary.Add throws on a duplicate key.
+            try
+            {
+                handlers.Add(key, handler);
+            }
+            finally
+            {
+                handlersLock.ReleaseWriterLock();
+            }
         }
 
         public bool RemoveHandler(string key)

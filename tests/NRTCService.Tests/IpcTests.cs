@@ -1,6 +1,9 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using NRTCService.Ipc;
 using Xunit;
 
@@ -80,6 +83,19 @@ namespace NRTCService.Tests
                 Assert.True(peer.Disconnects.TryTake(out int status, 5000));
                 Assert.Equal(0, status);
             }
+        }
+
+        [Fact]
+        public void AHandlerThatThrowsLeavesTheHandlersUsable()
+        {
+            var dispatcher = new MsgDispatcher();
+            var handler = new RecordingHandler();
+            dispatcher.AddHandler("rec", handler);
+            handler.Messages.CompleteAdding(); // the handler now throws on each message
+
+            Assert.Throws<InvalidOperationException>(() =>
+                dispatcher.HandleProtocolMessage(JObject.Parse("{\"module\":\"rec\"}")));
+            Assert.True(Task.Run(() => dispatcher.RemoveHandler("rec")).Wait(5000), "the handlers stayed locked");
         }
     }
 }
