@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 using NimUtility;
 
 namespace NRTCService.Nrtc
@@ -55,9 +56,11 @@ namespace NRTCService.Nrtc
         #endregion
 
         #region Misc
+        /// <summary>
+        /// Writes the version into the caller's buffer; give the StringBuilder room for it.
+        /// </summary>
         [DllImport("nrtc.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void nrtc_version([MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(NimUtility.Utf8StringMarshaler))]
-            string version);
+        internal static extern void nrtc_version(StringBuilder version);
 
         [DllImport("nrtc.dll", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void nrtc_socks5_proxy(
@@ -103,7 +106,7 @@ namespace NRTCService.Nrtc
         internal static extern bool nrtc_chat_set_channel_mode(NRTCVChatMode mode);
 
         [DllImport("nrtc.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern bool nrtc_chat_get_channel_mode();
+        internal static extern NRTCVChatMode nrtc_chat_get_channel_mode();
 
         [DllImport("nrtc.dll", CallingConvention = CallingConvention.Cdecl)]
         internal static extern bool nrtc_chat_set_viewer_mode(bool mode);
