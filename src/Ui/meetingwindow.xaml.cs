@@ -124,7 +124,7 @@ namespace NRTCService.Ui
             // frame.
             var blackFrame = BitmapSource.Create(2, 2, 96, 96, PixelFormats.Indexed1, new BitmapPalette(new List<Color>{Colors.Transparent}), new byte[4], 1);
             _screenImages[_selfUid].Source = blackFrame;
-            Img_Big_Screen.Visibility = Visibility.Hidden;
+            if (_screenImages[_selfUid] == Img_Big_Screen) Img_Big_Screen.Visibility = Visibility.Hidden;
             _nrtcClient.DisableCamera();
         }
 
@@ -156,9 +156,10 @@ namespace NRTCService.Ui
 
             var pos = Mouse.GetPosition(this);
             var posOnScreen = this.PointToScreen(pos);
+            posOnScreen = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(posOnScreen);
             // Places the popup so its bottom-right corner sits at the mouse pointer. PointToScreen
-            // converts the window-relative point into the screen coordinates that Left and Top
-            // expect.
+            // gives device pixels, which TransformFromDevice turns into the device-independent
+            // units that Left and Top expect.
             volumeWindow.Left = posOnScreen.X - volumeWindow.Width;
             volumeWindow.Top = posOnScreen.Y - volumeWindow.Height;
             volumeWindow.Show();
@@ -451,6 +452,8 @@ namespace NRTCService.Ui
 
                 foreach (var item in newAttendees)
                 {
+                    // An attendee already on a screen keeps it.
+                    if (_smallScreens.ContainsKey(item.Key) || _screenImages.ContainsKey(item.Key)) continue;
                     var smallScreen = AddSmallVideoFrame(item.Key, item.Value.name, item.Value.status);
                     _smallScreens[item.Key] = smallScreen;
                     _screenImages[item.Key] = smallScreen.Img_Screen;
@@ -501,6 +504,8 @@ namespace NRTCService.Ui
                 }
             }
 
+            // Whoever takes the big screen is shown, even while the local camera is off.
+            Img_Big_Screen.Visibility = Visibility.Visible;
             if (oldBigScreenAttendeeId != 0)
             {
                 var oldBigScreenAttendee = _attendees[oldBigScreenAttendeeId];
