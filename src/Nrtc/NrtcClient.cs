@@ -26,7 +26,7 @@ namespace NRTCService.Nrtc
         /// NrtcClient would overwrite these for the first.
         /// </summary>
         static private SessionStatusHandler _sessionStatusHandler = null;
-        static private SessionStatusHandler _sessionStatusHandler2 = null;
+        static private SessionStatusHandler _windowSessionStatusHandler = null;
         static private DeviceStartHandler _deviceStatusHandler = null;
         static private VideoDataHandler _localVideoDataHandler = null;
         static private VideoDataHandler _remoteVideoDataHandler = null;
@@ -244,10 +244,10 @@ namespace NRTCService.Nrtc
             
             // Both Video and VideoConference join in native video mode; only "audio" uses audio
             // mode.
-            NRTCVChatMode mode2 = (_mode == CallMode.Voice) ?  NRTCVChatMode.kNRTCAudioChatModeAudio : NRTCVChatMode.kNRTCVideoChatModeVideo;
+            NRTCVChatMode chatMode = (_mode == CallMode.Voice) ?  NRTCVChatMode.kNRTCAudioChatModeAudio : NRTCVChatMode.kNRTCVideoChatModeVideo;
             // The channel name is URL-encoded for the native join, but _channelId keeps the raw
             // room id used in IPC messages.
-            JoinChannel(mode2, HttpUtility.UrlEncode(_channelId), _uid);
+            JoinChannel(chatMode, HttpUtility.UrlEncode(_channelId), _uid);
             // When the room id does not contain our own uid the clock starts at once; otherwise it
             // waits for MeetingAttendeeAccept. The same test is passed to MeetingWindow.
             if (_channelId.Contains(Convert.ToString(_uid)) != true)
@@ -298,7 +298,7 @@ namespace NRTCService.Nrtc
                     _deviceStatusHandler = meetingWindow.OnDeviceStatus;
                     _localVideoDataHandler = meetingWindow.RenderLocalVideoData;
                     _remoteVideoDataHandler = meetingWindow.RenderRemoteVideoData;
-                    _sessionStatusHandler2 = meetingWindow.OnNrtcSessionStatusChange;
+                    _windowSessionStatusHandler = meetingWindow.OnNrtcSessionStatusChange;
                     _attendeesStatusChangeHandler = meetingWindow.AttendeesStatusChange;
                     _attendeeLeaveHandler = meetingWindow.AttendeeLeave;
                     _addAttendeeFinishHandler = meetingWindow.AddAttendeeFinish;
@@ -371,24 +371,24 @@ namespace NRTCService.Nrtc
                     case "login":
                     {
                         // One handler pointer is shared by all device start and status callbacks.
-                        IntPtr userData2 = DelegateConverter.ConvertToIntPtr(_deviceStatusHandler);
+                        IntPtr userData = DelegateConverter.ConvertToIntPtr(_deviceStatusHandler);
                         DeviceNativeMethods.nrtc_dev_start_device(NRTCDeviceType.kNIMDeviceTypeAudioIn, "", 0, "",
-                            DevStartCallBack, userData2);
+                            DevStartCallBack, userData);
                         DeviceNativeMethods.nrtc_dev_start_device(NRTCDeviceType.kNIMDeviceTypeAudioOutChat, "", 0, "",
-                            DevStartCallBack, userData2);
+                            DevStartCallBack, userData);
 
                         if (_mode != CallMode.Voice)
                         {
                             DeviceNativeMethods.nrtc_dev_start_device(NRTCDeviceType.kNIMDeviceTypeVideo, "", 0,
                                 "{\"width\":640, \"height\":480}",
-                                DevStartCallBack, userData2);
+                                DevStartCallBack, userData);
                         }
 
                         DeviceNativeMethods.nrtc_dev_add_device_status_cb(NRTCDeviceType.kNIMDeviceTypeAudioIn,
-                            DevStatusCallBack, userData2);
+                            DevStatusCallBack, userData);
                         // The video status callback is registered even in voice mode.
                         DeviceNativeMethods.nrtc_dev_add_device_status_cb(NRTCDeviceType.kNIMDeviceTypeVideo,
-                            DevStatusCallBack, userData2);
+                            DevStatusCallBack, userData);
 
                         break;
                     }
@@ -417,9 +417,9 @@ namespace NRTCService.Nrtc
             }
 
             // The window receives every status, including those not forwarded.
-            if (_sessionStatusHandler2 != null)
+            if (_windowSessionStatusHandler != null)
             {
-                _sessionStatusHandler2(json);
+                _windowSessionStatusHandler(json);
             }
         }
 
