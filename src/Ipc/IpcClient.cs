@@ -110,9 +110,9 @@ namespace NRTCService.Ipc
             }
             
             // Strips the length prefix, leaving only the JSON body.
-            packet = packet.Skip(4).ToArray();
+            packet = packet.Skip(PacketHeaderSize).ToArray();
             string jsonString = Encoding.UTF8.GetString(packet);
-            JObject jsonValue = new JObject();
+            JObject jsonValue;
             try
             {
                 jsonValue = JObject.Parse(jsonString);

@@ -16,7 +16,7 @@ namespace NRTCService.Ipc
 
         public void HandleProtocolMessage(JObject jsonValue)
         {
-            JToken moduleField = "";
+            JToken moduleField;
             bool ret = jsonValue.TryGetValue("module", out moduleField);
             if (ret)
             {

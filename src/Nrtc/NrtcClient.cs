@@ -187,7 +187,7 @@ namespace NRTCService.Nrtc
         {
             foreach (string attendeeUid in (JArray)paramList["attendeeUids"])
             {
-                var theUid = (string) attendeeUid;
+                var theUid = attendeeUid;
                 theUid = theUid.Substring(1,theUid.LastIndexOf("#")-1);
                 int attendeeId = Convert.ToInt32(theUid);
                 if (_attendees.Keys.Contains(attendeeId))
@@ -207,9 +207,8 @@ namespace NRTCService.Nrtc
         /// </summary>
         public void StartMeeting(JToken paramList)
         {
-              var theCid = (string)paramList["roomId"];
+            var channelName = (string)paramList["roomId"];
             var title = (string)paramList["title"];
-            var channelName = theCid;
             var mode = (string) paramList["mode"];
             _token = (string)paramList["token"];
             _uid = (int)paramList["uid"];
@@ -305,8 +304,7 @@ namespace NRTCService.Nrtc
                     _durationTickingHandler = meetingWindow.OnDurationTicking;
                     
                     _sessionStatusHandler = OnSessionStatus;
-                    string json_extension = "";
-                    json_extension = "{\"meeting_mode\":1,\"split_mode\":0}";
+                    string json_extension = "{\"meeting_mode\":1,\"split_mode\":0}";
                     // userData carries OnSessionStatus to the static SessionCallback, which
                     // invokes it for each status message.
                     IntPtr userData = DelegateConverter.ConvertToIntPtr(_sessionStatusHandler);
@@ -335,8 +333,7 @@ namespace NRTCService.Nrtc
         
         private void OnSessionStatus(string json)
         {
-            JObject jsonValue = new JObject();
-            jsonValue = JObject.Parse(json);
+            JObject jsonValue = JObject.Parse(json);
             // Only the first property name of the JSON object is taken as the status name.
             var status = jsonValue.Properties().First().Name;
             if (CriticalSessionStatus.Any(status.Contains))
